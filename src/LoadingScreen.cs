@@ -1,0 +1,59 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+using UnityEngine;
+
+[Serializable]
+public class LoadingScreen : MonoBehaviour
+{
+    public GameObject levelSelectItem;
+    
+    public AsyncOperation async;
+    
+    public LoadingScreen()
+    {
+    }
+    
+    [NonSerialized()]
+    public static string loadingScreenTransition = "FadeIn";
+    
+    /// <summary>
+    /// The static transition name is used for one load and then reset to "FadeIn", so a caller
+    /// overriding it affects only the next loading screen.
+    /// </summary>
+    public virtual void Awake()
+    {
+        gameObject.AddComponent(loadingScreenTransition);
+        Note.first = true;
+        LevelData level = Levels.GetInstance().currentLevel;
+        LevelSelectItem lsi = (LevelSelectItem)levelSelectItem.GetComponent(typeof(LevelSelectItem));
+        lsi.Create(level);
+        lsi.LoopProgress();
+        lsi.ChangeRenderer(true);
+        lsi.RemoveProgress();
+        if (loadingScreenTransition == "FadeIn")
+        {
+            lsi.LoopProgress();
+        }
+        loadingScreenTransition = "FadeIn";
+    }
+    
+    public virtual void StartAnimation()
+    {
+        LevelSelectItem lsi = (LevelSelectItem)levelSelectItem.GetComponent(typeof(LevelSelectItem));
+        lsi.LoopProgress();
+    }
+    
+    [System.Diagnostics.DebuggerStepThrough()]
+    public virtual IEnumerator Start()
+    {
+        yield return new WaitForSeconds(1);
+        string sceneToLoad = Levels.GetInstance().currentLevel.sceneToLoad;
+        Debug.Log("Loading " + sceneToLoad);
+        Application.backgroundLoadingPriority = ThreadPriority.Low;
+        async = Application.LoadLevelAsync(sceneToLoad);
+        yield return async;
+    }
+}
