@@ -69,6 +69,11 @@ public class HudButton : MonoBehaviour
 	}
 	
 	
+	public virtual void OnLevelStart()
+	{
+	}
+	
+	
 	public virtual void DisableButton()
 	{
 		isActive						= false;

@@ -50,7 +50,7 @@ public class Intro : Timeable
 		DoPulse();
 	}
 	
-	public virtual void DownBeat()
+	public override void DownBeat()
 	{
 		if (_metronome.cursor == 0)
 		{

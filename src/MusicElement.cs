@@ -30,4 +30,32 @@ public class MusicElement : UnityEngine.MonoBehaviour {
 		// level.
 		_awake = true;
 	}
+	
+	public virtual void Awake() {
+	}
+	
+	public virtual void Initialize() {
+	}
+	
+	public virtual void Update() {
+	}
+	
+	public virtual void OnDrawGizmos() {
+	}
+	
+	public virtual void UpdatePositions() {
+	}
+	
+	public virtual System.Collections.IEnumerator Animate() {
+		yield break;
+	}
+	
+	public virtual float position { get { return 0; } }
+	public virtual float radius { get { return 0; } }
+	public virtual Vector3 positionStart { get { return Vector3.zero; } }
+	public virtual Vector3 positionEnd { get { return Vector3.zero; } }
+	public virtual Vector3 positionCenter { get { return Vector3.zero; } }
+	public virtual float curvature { get { return 0; } set { } }
+	public virtual float angleStart { get { return 0; } set { } }
+	public virtual float angleEnd { get { return 0; } set { } }
 }

@@ -1,8 +1,0 @@
-using UnityEngine;
-
-[System.Serializable]
-public enum HIT_TYPE {
-	MISS,
-	NICE,
-	PERFECT
-}
