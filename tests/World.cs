@@ -49,3 +49,23 @@ static class World
         return ((TextMesh)GameObject.Find(path).GetComponent(typeof(TextMesh))).text;
     }
 }
+
+static class Bare
+{
+    /// <summary>An empty world with only the camera.</summary>
+    public static void World()
+    {
+        global::World.Load("OpeningVideo");
+        foreach (GameObject go in Host.Objects()) if (go.name != "Global Game Camera") Object.DestroyImmediate(go);
+    }
+
+    /// <summary>A component made from a prefab whose fields the set-up fills before it wakes.</summary>
+    public static T Make<T>(Action<T> setup, params Type[] others) where T : Component
+    {
+        GameObject prefab = Host.Prefab(new GameObject(typeof(T).Name));
+        foreach (Type other in others) prefab.AddComponent(other);
+        T component = (T)prefab.AddComponent(typeof(T));
+        if (setup != null) setup(component);
+        return (T)Object.Instantiate(component);
+    }
+}
