@@ -224,8 +224,11 @@ public class RuleTests
     }
 
     [Fact]
-    public void ForwardIsInertOnTheLastLevelAndReverseGoesBack()
+    public void ForwardIsInertOnTheLastLevelReverseOnTheFirstAndEachMovesOtherwise()
     {
+        World.Load("LevelEnd");
+        World.Do("tap 160 160", "wait 0.1");
+        Assert.Equal("LevelEnd", Application.loadedLevelName);
         World.Load("LevelEnd", () => Levels.GetInstance().currentLevelId = 4);
         World.Do("tap 1860 160", "wait 0.1");
         Assert.Equal("LevelEnd", Application.loadedLevelName);
