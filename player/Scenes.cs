@@ -320,7 +320,7 @@ public static class Scenes
         metronome.bpm = 120;
         metronome.beatsPerMeasure = 4;
         // As many whole measures as the clip holds, less one; two notes in each as the chart.
-        Measure[] none = level.measures;
+        _ = level.measures;
         level.totalMeasures = metronome.totalMeasures - 1;
         foreach (Measure measure in level.measures)
         {

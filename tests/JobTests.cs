@@ -120,7 +120,7 @@ public class JobTests
         Level level = (Level)go.AddComponent(typeof(Level));
         level.MeasureGO = Host.Prefab(new GameObject("Measure"));
         level.MeasureGO.AddComponent(typeof(Measure));
-        Measure[] first = level.measures;
+        _ = level.measures;
         level.totalMeasures = 250;
         Assert.Equal(200, level.measures.Length);
         level.totalMeasures = 3;
