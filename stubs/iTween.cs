@@ -52,11 +52,6 @@ public class iTween : MonoBehaviour
         tween._startTime = Time.time + Number("delay", 0, keys);
     }
 
-    private float Number(string key, float otherwise)
-    {
-        return Number(key, otherwise, _args);
-    }
-
     private static float Number(string key, float otherwise, Hashtable args)
     {
         return args.ContainsKey(key) ? Convert.ToSingle(args[key]) : otherwise;
@@ -69,13 +64,13 @@ public class iTween : MonoBehaviour
         switch (_kind)
         {
             case "value":
-                _from = Number("from", 0);
-                _to = Number("to", 0);
+                _from = Number("from", 0, _args);
+                _to = Number("to", 0, _args);
                 distance = Math.Abs(_to - _from);
                 break;
             case "color":
             case "fade":
-                _to = _kind == "color" ? Number("a", 1) : _args.ContainsKey("amount") ? Number("amount", 0) : Number("alpha", 0);
+                _to = _kind == "color" ? Number("a", 1, _args) : _args.ContainsKey("amount") ? Number("amount", 0, _args) : Number("alpha", 0, _args);
                 Component[] found = gameObject.GetComponentsInChildren(typeof(Renderer), false);
                 _renderers = Array.ConvertAll(found, c => (Renderer)c);
                 _fromAlpha = Array.ConvertAll(_renderers, r => r.sharedMaterial ? r.material.color.a : 0);
@@ -91,7 +86,7 @@ public class iTween : MonoBehaviour
                 distance = Vector3.Distance(_fromVector, _toVector);
                 break;
         }
-        _time = _args.ContainsKey("time") ? Number("time", 1) : _args.ContainsKey("speed") ? distance / Number("speed", 1) : 1;
+        _time = _args.ContainsKey("time") ? Number("time", 1, _args) : _args.ContainsKey("speed") ? distance / Number("speed", 1, _args) : 1;
     }
 
     public virtual void Update()

@@ -20,7 +20,6 @@ namespace UnityEngine
         private static readonly Dictionary<string, Func<Object>> _resources = new Dictionary<string, Func<Object>>();
         private static readonly Dictionary<string, Object> _loaded = new Dictionary<string, Object>();
         private static readonly Dictionary<string, MethodInfo> _methods = new Dictionary<string, MethodInfo>();
-        private static int _created;
         private static string _pendingLevel;
 
         internal static bool loading;
@@ -50,11 +49,7 @@ namespace UnityEngine
             return list;
         }
 
-        internal static void Register(GameObject go)
-        {
-            go.order = _created++;
-            _objects.Add(go);
-        }
+        internal static void Register(GameObject go) { _objects.Add(go); }
 
         /// <summary>Destroys everything and starts the clock, input and saved values afresh.</summary>
         public static void Reset()
@@ -158,8 +153,7 @@ namespace UnityEngine
             Application.loadedLevelName = name;
             foreach (GameObject go in SceneObjects()) go.Sync();
             int index = new List<string>(_scenes.Keys).IndexOf(name);
-            foreach (GameObject go in SceneObjects())
-                if (go.active) Deliver(new List<GameObject> { go }, "OnLevelWasLoaded", index, SendMessageOptions.DontRequireReceiver);
+            Deliver(SceneObjects().FindAll(go => go.active), "OnLevelWasLoaded", index, SendMessageOptions.DontRequireReceiver);
             foreach (AsyncOperation op in _loads) op.isDone = true;
             _loads.Clear();
         }
@@ -167,8 +161,7 @@ namespace UnityEngine
         /// <summary>The OS sends the app away and brings it back.</summary>
         public static void ApplicationPause(bool pause)
         {
-            foreach (GameObject go in SceneObjects())
-                if (go.active) Deliver(new List<GameObject> { go }, "OnApplicationPause", pause, SendMessageOptions.DontRequireReceiver);
+            Deliver(SceneObjects().FindAll(go => go.active), "OnApplicationPause", pause, SendMessageOptions.DontRequireReceiver);
         }
 
         internal static Object LoadResource(string path)
@@ -226,7 +219,7 @@ namespace UnityEngine
             return t == typeof(int) || t == typeof(float) || t == typeof(double) || t == typeof(long) || t == typeof(short) || t == typeof(byte);
         }
 
-        /// <summary>Calls a method by name; an IEnumerator it returns runs as a coroutine.</summary>
+        /// <summary>Calls a method by name and gives back what it returns.</summary>
         internal static object Invoke(Component target, string name, object value, bool useValue)
         {
             MethodInfo m = Find(target.GetType(), name, value, useValue);
@@ -248,16 +241,16 @@ namespace UnityEngine
             }
         }
 
-        internal static void Call(Component target, string name)
+        /// <summary>Calls a method by name; an IEnumerator it returns runs as a coroutine.</summary>
+        private static void Run(Component target, string name, object value, bool useValue)
         {
-            if (!(target is MonoBehaviour)) return;
-            IEnumerator routine = Invoke(target, name, null, false) as IEnumerator;
+            IEnumerator routine = Invoke(target, name, value, useValue) as IEnumerator;
             if (routine != null) StartCoroutine((MonoBehaviour)target, routine, null);
         }
 
-        internal static void SendMessage(GameObject go, string name, object value, SendMessageOptions options)
+        internal static void Call(Component target, string name)
         {
-            Deliver(new List<GameObject> { go }, name, value, options);
+            if (target is MonoBehaviour) Run(target, name, null, false);
         }
 
         internal static void Deliver(List<GameObject> targets, string name, object value, SendMessageOptions options)
@@ -269,8 +262,7 @@ namespace UnityEngine
                 {
                     if (!(c is MonoBehaviour) || c.destroyed || Find(c.GetType(), name, value, true) == null) continue;
                     received = true;
-                    IEnumerator routine = Invoke(c, name, value, true) as IEnumerator;
-                    if (routine != null) StartCoroutine((MonoBehaviour)c, routine, null);
+                    Run(c, name, value, true);
                 }
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
@@ -383,7 +375,9 @@ namespace UnityEngine
             foreach (Component c in source.components)
             {
                 if (c is Transform) continue;
-                map[c] = copy.AddCopy((Component)Activator.CreateInstance(c.GetType()));
+                Component component = (Component)Activator.CreateInstance(c.GetType());
+                copy.Attach(component);
+                map[c] = component;
             }
             foreach (Transform child in source.transform.children) CopyTree(child.gameObject, copy.transform, map, made);
             return copy;

@@ -81,7 +81,6 @@ namespace UnityEngine
         [NonSerialized] internal readonly List<Component> components = new List<Component>();
         [NonSerialized] internal bool keepOnLoad;
         [NonSerialized] internal bool prefab;
-        [NonSerialized] internal int order;
         private bool _active = true;
         private readonly Transform _transform;
 
@@ -142,7 +141,7 @@ namespace UnityEngine
             foreach (Component c in components.ToArray()) c.Sync();
         }
 
-        private void Attach(Component c)
+        internal void Attach(Component c)
         {
             c.owner = this;
             components.Add(c);
@@ -161,12 +160,6 @@ namespace UnityEngine
         }
 
         public Component AddComponent(string className) { return AddComponent(Host.FindType(className)); }
-
-        internal Component AddCopy(Component c)
-        {
-            Attach(c);
-            return c;
-        }
 
         public Component GetComponent(Type type)
         {
@@ -216,9 +209,9 @@ namespace UnityEngine
         public Animation animation { get { return (Animation)GetComponent(typeof(Animation)); } }
         public GUITexture guiTexture { get { return (GUITexture)GetComponent(typeof(GUITexture)); } }
 
-        public void SendMessage(string methodName) { Host.SendMessage(this, methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { Host.SendMessage(this, methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { Host.SendMessage(this, methodName, value, options); }
+        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options) { Host.Deliver(new List<GameObject> { this }, methodName, value, options); }
 
         /// <summary>An active object of that name, or the object at a "/Root/Child" path.</summary>
         public static GameObject Find(string name)
