@@ -230,11 +230,11 @@ public static class Scenes
         GameObject list = Obj("List", menu);
         GameObject store = Art("Store", list, 0, 0);
         Add<BoxCollider>(store).size = new Vector3(1800, 200, 10);
-        GameObject banner = Obj("Kickstarter", menu, -300, -650);
+        GameObject banner = Obj("Kickstarter", menu, -300, -731);
         Kickstarter kickstarter = Add<Kickstarter>(banner);
         kickstarter.text = Add<TextMesh>(banner);
         banner.renderer.sharedMaterial = new Material("Kickstarter");
-        Add<BoxCollider>(banner).size = new Vector3(600, 100, 10);
+        Add<BoxCollider>(banner).size = new Vector3(600, 74, 10);
         kickstarter.startDate = DateTime.Now.Date.AddDays(-20).ToString("yyyy-MM-dd");
         kickstarter.endDate = DateTime.Now.Date.AddDays(10).ToString("yyyy-MM-dd");
         kickstarter.url = "http://crowdfunding.example/campaign";

@@ -267,9 +267,12 @@ public class RuleTests
     }
 
     [Fact]
-    public void ScrollStaysWithinTheListAndTheStoreLinkIsTracked()
+    public void ScrollStaysWithinTheListAndTheStoreLinkIsTrackedAndTheBannerOpensOnlyItsLink()
     {
         World.Load("LevelSelect");
+        World.Do("tap 724 37", "wait 2.5");
+        Assert.Contains("OpenURL http://crowdfunding.example/campaign", World.Output);
+        Assert.Equal("LevelSelect", Application.loadedLevelName);
         Transform list = GameObject.Find("/Menu/List").transform;
         World.Do("drag 1024 1300 1024 300", "wait 2");
         Assert.Equal(0f, list.position.y, 1);
