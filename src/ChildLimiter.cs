@@ -17,11 +17,8 @@ public class ChildLimiter : MonoBehaviour
         if(gameObject.transform.childCount > childLimit){
             // Counts one beyond the excess because the loop below starts at 1.
             int objectsToDelete = gameObject.transform.childCount - childLimit + 1;
-            // Index 0 of this list is this object's own transform, so deletion starts at index 1.
-            Transform[] childList = gameObject.GetComponentsInChildren<Transform>();
-
             for(int i = 1; i < objectsToDelete; i++){
-                Destroy(childList[i].gameObject);
+                Destroy(gameObject.transform.GetChild(i - 1).gameObject);
             }
         }
     }

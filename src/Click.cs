@@ -12,14 +12,16 @@ public class Click : MonoBehaviour
     
     public float waitTime;
     
+    private int _emitting;
+    
     public Click()
     {
         waitTime = 1;
     }
     
     /// <summary>
-    /// Spawns a new Emit coroutine every frame the mouse is held or any touch is active. Each
-    /// coroutine turns emission off waitTime seconds after it starts.
+    /// Spawns a new Emit coroutine every frame the mouse is held or any touch is active. Emission
+    /// turns off waitTime seconds after the newest coroutine starts.
     /// </summary>
     public virtual void Update()
     {
@@ -39,7 +41,8 @@ public class Click : MonoBehaviour
         ParticleEmitter emitter = (ParticleEmitter)gameObject.GetComponent("ParticleEmitter");
         emitter.transform.position = point;
         emitter.emit = true;
+        _emitting++;
         yield return new WaitForSeconds(waitTime);
-        emitter.emit = false;
+        if (--_emitting == 0) emitter.emit = false;
     }
 }

@@ -288,8 +288,8 @@ public class DrawCircle : MonoBehaviour
 			vertices[i * 2 + 0]		= local.MultiplyPoint(section.inner);
 			vertices[i * 2 + 1]		= local.MultiplyPoint(section.outer);
 			
-			normals[i * 2 + 0]		= local.MultiplyPoint(normal);
-			normals[i * 2 + 1]		= local.MultiplyPoint(normal);
+			normals[i * 2 + 0]		= local.MultiplyVector(normal);
+			normals[i * 2 + 1]		= local.MultiplyVector(normal);
 			
 			uv[i * 2 + 0]			= new Vector2(offsetU, 0);
 			uv[i * 2 + 1]			= new Vector2(offsetU, 1);

@@ -103,7 +103,7 @@ public class Level : Timeable {
         }
 
         for(int i = _totalMeasures; i < measures.Length; i++){
-            DestroyImmediate(measures[i]);
+            DestroyImmediate(measures[i].gameObject);
         }
 
         _measures = newMeasures;

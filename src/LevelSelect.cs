@@ -47,7 +47,7 @@ public class LevelSelect : MonoBehaviour
 		sorted = levels.sortedLevels;
 		int itemLength = 0;
 		foreach (List<LevelData> levelList in sorted) {
-			itemLength += levelList.Count;
+			if (levelList != null) itemLength += levelList.Count;
 		}
 
 		Vector3 position = itemPrefab.transform.position;

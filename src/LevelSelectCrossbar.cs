@@ -21,14 +21,14 @@ public class LevelSelectCrossbar : MonoBehaviour
 		float halfWidth = bounds.size.x / 2;
 		Bounds leftBounds = leftBar.renderer.bounds;
 		float halfBarWidth = leftBounds.size.x / 2;
-		// Left bar goes right of the heading and right bar to its left, each separated by the
+		// Left bar goes left of the heading and right bar to its right, each separated by the
 		// spacing from the text edge.
-		float leftX = heading.transform.position.x + halfWidth + halfBarWidth + spacing;
+		float leftX = heading.transform.position.x - halfWidth - halfBarWidth - spacing;
 		Vector3 leftPos = leftBar.transform.position;
 		leftPos.x = leftX;
 		leftBar.transform.position = leftPos;
 
-		float rightX = heading.transform.position.x - halfWidth - halfBarWidth - spacing;
+		float rightX = heading.transform.position.x + halfWidth + halfBarWidth + spacing;
 		Vector3 rightPos = rightBar.transform.position;
 		rightPos.x = rightX;
 		rightBar.transform.position = rightPos;

@@ -63,10 +63,10 @@ public class LevelSelectItem : MonoBehaviour {
 			
 			artist += ".";
 			
-			// Drops one character per pass until title start to artist end fits in _maxWidth. The
-			// extra "." added first is what the first pass removes, so a name that already fits is
-			// shown whole.
-			while(distance > _maxWidth) {
+			// Drops one character per pass until title start to artist end fits in _maxWidth or
+			// nothing is left. The extra "." added first is what the first pass removes, so a name
+			// that already fits is shown whole.
+			while(distance > _maxWidth && artist.Length > 0) {
 				artist = artist.Substring(0, artist.Length - 1);
 				
 				artistText.text = artist;

@@ -105,7 +105,7 @@ public class MetronomeBgm : Metronome {
 	}
 	
 	public override void FixedUpdate() {
-		int downbeat = currentSample / samplesPerSixteenth;
+		int downbeat = (int)Math.Floor((double)currentSample / samplesPerSixteenth);
 		int _deltaSamples = Mathf.Abs(currentSample - downbeat * samplesPerSixteenth);
 		// No beat fires when currentSample lands exactly on a sixteenth boundary. _lastBeat makes
 		// each sixteenth fire only once.
@@ -140,7 +140,7 @@ public class MetronomeBgm : Metronome {
 	public virtual int timeSamples { get { 
 		return fakeSamples >= 0 ? audio.timeSamples : fakeSamples;
 	} }
-	public virtual float secondsPerMeasure { get { return secondsPerDownBeat * 4; } }
+	public virtual float secondsPerMeasure { get { return secondsPerDownBeat * beatsPerMeasure; } }
 	/// <summary>
 	/// Partial measures at the end of the clip are dropped by integer division.
 	/// </summary>

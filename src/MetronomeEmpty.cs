@@ -48,9 +48,8 @@ public class MetronomeEmpty : Metronome {
 		float _samplesPerUpdate = Time.deltaTime * 1000 / msPerSample;
 		_timeSamples = (int)(_timeSamples + _samplesPerUpdate);
 		
-		// Integer division truncates toward zero, so negative samples in the count-in share
-		// sixteenth 0 with the first positive ones.
-		int downbeat = currentSample / samplesPerSixteenth;
+		// Rounds down, so negative samples in the count-in fall in their own sixteenths.
+		int downbeat = (int)Math.Floor((double)currentSample / samplesPerSixteenth);
 		int _deltaSamples = Mathf.Abs(currentSample - downbeat * samplesPerSixteenth);
 		if (_deltaSamples > 0 && _deltaSamples < samplesPerSixteenth) {
 			if (_lastBeat != downbeat) {
@@ -83,5 +82,5 @@ public class MetronomeEmpty : Metronome {
 	public virtual int timeSamples { get { 
 		return _timeSamples;
 	} }
-	public virtual float secondsPerMeasure { get { return secondsPerDownBeat * 4; } }
+	public virtual float secondsPerMeasure { get { return secondsPerDownBeat * beatsPerMeasure; } }
 }

@@ -49,6 +49,7 @@ public class NoteSlider : MusicElement
 
 	public override void Start ()
 	{
+		base.Start ();
 		// Runs once per instance: swaps in the active material and tags the object "Glowing", then
 		// tints it from the level colours.
 		if (_noteActive == false)
@@ -240,8 +241,8 @@ public class NoteSlider : MusicElement
             vertices[i * 2 + 0]     = localMatrix.MultiplyPoint(section.inner);
             vertices[i * 2 + 1]     = localMatrix.MultiplyPoint(section.outer);
             
-            normals[i * 2 + 0]      = localMatrix.MultiplyPoint(normal);
-            normals[i * 2 + 1]      = localMatrix.MultiplyPoint(normal);
+            normals[i * 2 + 0]      = localMatrix.MultiplyVector(normal);
+            normals[i * 2 + 1]      = localMatrix.MultiplyVector(normal);
             
             uv[i * 2 + 0]           = new Vector2(offsetU, 0);
             uv[i * 2 + 1]           = new Vector2(offsetU, 1);

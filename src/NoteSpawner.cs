@@ -128,7 +128,7 @@ public class NoteSpawner : MusicElement
 				
 				// The colour is changed after the segment is drawn, so each segment uses the
 				// colour worked out on the step before it.
-				Gizmos.color		= Color.Lerp(color_start, color_end, Mathf.Abs(a / (endingAngle - startingAngle)));
+				Gizmos.color		= Color.Lerp(color_start, color_end, Mathf.Abs((a - startingAngle) / (endingAngle - startingAngle)));
 			}
 			
 			Gizmos.DrawLine(prev, posEnd);

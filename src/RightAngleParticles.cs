@@ -14,7 +14,7 @@ public class RightAngleParticles : MonoBehaviour {
 		new Vector3[] { Vector3.left, Vector3.up },
 		new Vector3[] { Vector3.right, Vector3.up },
 		new Vector3[] { Vector3.right, Vector3.down },
-		new Vector3[] { Vector3.left, Vector3.up }
+		new Vector3[] { Vector3.left, Vector3.down }
 	};
 	
 	public virtual void Awake() {
@@ -30,9 +30,9 @@ public class RightAngleParticles : MonoBehaviour {
 			
 			Vector3 dirToCenter = particles[i].position - center;
 			// Puts the angle from the centre into one of four quadrants: Atan2 gives -pi..pi,
-			// scaled to -2..2 and shifted to 0..4. Straight left, angle pi, gives 4, which is past
-			// the last index.
-			int dirIndex = (int) Mathf.Floor(Mathf.Atan2(dirToCenter.y, dirToCenter.x) / Mathf.PI * 2 + 2);
+			// scaled to -2..2 and shifted to 0..4. Straight left, angle pi, gives 4 and wraps to 0
+			// with -pi.
+			int dirIndex = (int) Mathf.Floor(Mathf.Atan2(dirToCenter.y, dirToCenter.x) / Mathf.PI * 2 + 2) % 4;
 			Vector3[] angles = directions[dirIndex] as Vector3[];
 			// Picks one of the quadrant's two axis directions with even chance, so motion stays on
 			// right angles.

@@ -87,9 +87,8 @@ public class Trail : MonoBehaviour
 			_createNew						= true;
 		}
 		
-		// Points older than time seconds are dropped from the oldest end. If this leaves fewer
-		// than two points, the indexing on the next frame is affected.
-		while (Time.time - _points[0].time > time)
+		// Points older than time seconds are dropped from the oldest end, keeping the last two.
+		while (_points.Count > 2 && Time.time - _points[0].time > time)
 		{
 			_points.RemoveAt(0);
 		}

@@ -87,7 +87,7 @@ public	class levelenditem : MonoBehaviour
 
 			// Starts from a huge width so the loop runs at least once; each pass drops one
 			// trailing character, so the first pass only removes the "." appended above.
-			while(width > _maxWidth) {
+			while(width > _maxWidth && artistName.Length > 0) {
 				artistName = artistName.Substring(0, artistName.Length - 1);
 				artist.text = artistName;
 				width = artist.transform.position.x - title.transform.position.x + artist.renderer.bounds.size.x;

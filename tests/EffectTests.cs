@@ -43,12 +43,17 @@ public class EffectTests
         orient.particleEmitter.particles = new[] { new Particle { velocity = new Vector3(1, 1, 0), energy = 5 } };
         RightAngleParticles right = Bare.Make<RightAngleParticles>(r => r.changePercent = 1, typeof(ParticleEmitter));
         right.particleEmitter.emit = false;
-        right.particleEmitter.particles = new[] { new Particle { position = new Vector3(10, 5, 0), velocity = new Vector3(3, 4, 0), energy = 5 } };
+        right.particleEmitter.particles = new[]
+        {
+            new Particle { position = new Vector3(10, 5, 0), velocity = new Vector3(3, 4, 0), energy = 5 },
+            new Particle { position = new Vector3(-10, 0, 0), velocity = new Vector3(-3, 0, 0), energy = 5 }
+        };
         Host.Step();
         Assert.Equal(45f, orient.particleEmitter.particles[0].rotation, 1);
         Vector3 turned = right.particleEmitter.particles[0].velocity;
         Assert.Equal(100f, turned.magnitude, 2);
         Assert.True(turned.x == 0 || turned.y == 0);
+        Assert.Contains(right.particleEmitter.particles[1].velocity, new[] { 100 * Vector3.left, 100 * Vector3.up });
     }
 
     [Fact]
@@ -103,12 +108,12 @@ public class EffectTests
     public void ClickEmitsWhileTouchedAndTrackingSendsEvents()
     {
         Bare.World();
-        Click click = Bare.Make<Click>(c => c.waitTime = 0.2f, typeof(ParticleEmitter));
+        Click click = Bare.Make<Click>(c => c.waitTime = 0.05f, typeof(ParticleEmitter));
         click.particleEmitter.emit = false;
-        World.Do("tap 1124 868");
+        World.Do("drag 1024 768 1124 868");
         Assert.True(click.particleEmitter.emit);
         Assert.Equal(new Vector3(100, 100, 0), click.transform.position);
-        World.Do("wait 0.3");
+        World.Do("wait 0.1");
         Assert.False(click.particleEmitter.emit);
         LevelData level = new LevelData { title = "Song" };
         Tracking.LevelScore(level, 0.999f, 0.5f);

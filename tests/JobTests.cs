@@ -126,6 +126,7 @@ public class JobTests
         level.totalMeasures = 3;
         Assert.True(level.CullExtraMeasures());
         Assert.Equal(3, level.measures.Length);
+        Assert.Equal(3, level.otherMeasureGO.transform.childCount);
         level.currentMeasure = 9;
         Assert.Equal(2, level.currentMeasure);
         Assert.Equal(go.transform, level.measures[2].transform.parent);

@@ -75,6 +75,7 @@ public class RuleTests
         Assert.Equal(12, metronome.sixteenthsPerMeasure);
         Assert.Equal(125f, metronome.tempo, 3);
         Assert.Equal(5512, metronome.samplesPerSixteenth);
+        Assert.Equal(1.5f, metronome.secondsPerMeasure, 3);
         metronome.bpm = 0;
         metronome.beatsPerMeasure = 0;
         Assert.Equal(1f, metronome.bpm);
@@ -91,6 +92,13 @@ public class RuleTests
         Assert.Equal(4, counter.beats);
         metronome.Play();
         Assert.Equal(-metronome.samplesPerMeasure - 6 * metronome.samplesPerSixteenth, metronome.timeSamples);
+        int cursor = metronome.cursor;
+        while (metronome.currentSample < 0)
+        {
+            cursor = metronome.cursor;
+            Host.Step();
+        }
+        Assert.NotEqual(cursor, metronome.cursor);
     }
 
     [Fact]
@@ -133,7 +141,7 @@ public class RuleTests
     [Fact]
     public void MeshesAreBuiltForCirclesSlidersAndTrails()
     {
-        World.Load("Intro");
+        World.Load("MorningTide");
         DrawCircle circle = Bare.Make<DrawCircle>(null);
         circle.radius = 500;
         circle.ForceRedraw();
@@ -143,7 +151,7 @@ public class RuleTests
 
         NoteSlider slider = Bare.Make<NoteSlider>(s => { s.beat = 4; s.beatEnd = 12; }, typeof(MeshRenderer));
         slider.renderer.sharedMaterial = new Material("Slider");
-        slider.level = (Level)new GameObject("Level").AddComponent(typeof(Level));
+        slider.transform.parent = Level.instance.measures[1].transform;
         slider.curvature = 100;
         slider.angleStart = 0;
         slider.angleEnd = Mathf.PI / 2;
@@ -151,6 +159,7 @@ public class RuleTests
         Mesh band = ((MeshFilter)slider.GetComponent(typeof(MeshFilter))).sharedMesh;
         Assert.Equal(62, band.vertices.Length);
         Assert.Equal(Board.GetInstance().GetRadiusAtIndex(4), slider.positionStart.x, 2);
+        Assert.Equal(Level.instance.primaryColor, slider.renderer.material.GetColor("_Color"));
 
         Trail trail = Bare.Make<Trail>(t => { t.time = 1; t.startWidth = 10; t.minVertexDistance = 5; });
         for (int i = 0; i < 10; i++)
@@ -160,6 +169,9 @@ public class RuleTests
         }
         Mesh strip = ((MeshFilter)trail.GetComponent(typeof(MeshFilter))).sharedMesh;
         Assert.True(strip.vertices.Length >= 10);
+        World.Do("wait 1.2");
+        Assert.Equal(4, strip.vertices.Length);
+        Assert.DoesNotContain("Exception", World.Output);
     }
 
     [Fact]
@@ -189,9 +201,31 @@ public class RuleTests
     }
 
     [Fact]
+    public void CrossbarPutsTheLeftBarLeftOfTheHeadingAndTheRightBarRight()
+    {
+        Bare.World();
+        LevelSelectCrossbar crossbar = Bare.Make<LevelSelectCrossbar>(c =>
+        {
+            c.spacing = 10;
+            c.heading = new GameObject("heading");
+            c.heading.AddComponent(typeof(TextMesh));
+            c.leftBar = new GameObject("left");
+            c.leftBar.AddComponent(typeof(MeshRenderer));
+            c.rightBar = new GameObject("right");
+            c.rightBar.AddComponent(typeof(MeshRenderer));
+        });
+        Assert.Equal(-145f, crossbar.leftBar.transform.position.x);
+        Assert.Equal(145f, crossbar.rightBar.transform.position.x);
+    }
+
+    [Fact]
     public void LevelItemsShowNewOrSavedBestTheirLengthAndAnArtistCutToWidth()
     {
-        World.Load("LevelSelect", () => PlayerPrefs.SetFloat("Morning Tide", 0.42f));
+        World.Load("LevelSelect", () =>
+        {
+            PlayerPrefs.SetFloat("Morning Tide", 0.42f);
+            Levels.GetInstance().sortedLevels[4] = null;
+        });
         World.Do("wait 3");
         LevelSelectItem[] items = (LevelSelectItem[])Object.FindObjectsOfType(typeof(LevelSelectItem));
         Func<int, string, string> text = (i, path) => ((TextMesh)items[i].transform.Find(path).GetComponent(typeof(TextMesh))).text;
@@ -203,8 +237,9 @@ public class RuleTests
         HudDifficultyIndicator[] pips = ((HudDifficulty)Object.FindObjectsOfType(typeof(HudDifficulty))[2]).indicators;
         Assert.Equal(new[] { true, true, true, false, false }, Array.ConvertAll(pips, p => p.on));
         Assert.Equal(0.5f, pips[3].quad.uvOffset.x);
-        items[3].Create(new LevelData { title = "Long", artistName = "Kiro", lengthInSeconds = 3725 });
+        items[3].Create(new LevelData { title = new string('w', 50), artistName = "Kiro", lengthInSeconds = 3725 });
         Assert.Equal("2:05", text(3, "header/time"));
+        Assert.Equal("...", text(3, "header/artist"));
     }
 
     [Theory]
@@ -221,6 +256,14 @@ public class RuleTests
         World.Do("wait 3.2");
         Assert.Equal(record, GameObject.Find("/LevelEndHud/LeftRight/levelenditem/record").renderer.enabled);
         Assert.Equal(message, GameObject.Find("/LevelEndHud/LeftRight/levelenditem/perfect_msg").renderer.enabled);
+    }
+
+    [Fact]
+    public void LevelEndCutsTheArtistOfATitleTooWideToAnEllipsis()
+    {
+        World.Load("LevelEnd", () => Levels.GetInstance().currentLevel.title = new string('w', 50));
+        World.Do("wait 0.1");
+        Assert.Equal("...", World.Text("/LevelEndHud/LeftRight/levelenditem/header/artist"));
     }
 
     [Fact]

@@ -137,6 +137,7 @@ namespace UnityEngine
         }
 
         public Vector3 MultiplyPoint(Vector3 v) { return Vector3.Scale(_scale, v) + _translation; }
+        public Vector3 MultiplyVector(Vector3 v) { return Vector3.Scale(_scale, v); }
     }
 
     public struct Ray
