@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>The effects and helpers of J10, each placed on an object in the running engine stand-in.</summary>
+/// <summary>The effects and helpers, each placed on an object in the running engine stand-in.</summary>
 public class EffectTests
 {
     private static T WithArt<T>(System.Action<T> setup = null) where T : Component

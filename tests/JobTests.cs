@@ -2,11 +2,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test a job of shared/JOBS.md, run from its scene the way the player runs it.</summary>
+/// <summary>One test for each thing the game does, run from its scene the way the player runs it.</summary>
 public class JobTests
 {
     [Fact]
-    public void J1_OpeningVideoLoadsIntroAfterOneFrame()
+    public void OpeningVideoLoadsIntroAfterOneFrame()
     {
         World.Load("OpeningVideo");
         Host.Step();
@@ -16,7 +16,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_TouchingTheStartingNoteOnTheBeatGradesItAndLoadsLevelSelect()
+    public void TouchingTheStartingNoteOnTheBeatGradesItAndLoadsLevelSelect()
     {
         World.Load("Intro");
         StartingNote note = World.Get<StartingNote>();
@@ -28,7 +28,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_LevelListReadsFiveDifficultiesInOrder()
+    public void LevelListReadsFiveDifficultiesInOrder()
     {
         World.Load("OpeningVideo");
         Levels levels = Levels.GetInstance();
@@ -39,7 +39,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_TappingAnItemPlaysItsSceneAfterTheDelay()
+    public void TappingAnItemPlaysItsSceneAfterTheDelay()
     {
         World.Load("LevelSelect");
         World.Do("wait 2");
@@ -53,7 +53,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_LoadingScreenSlidesInAndLoadsTheCurrentLevel()
+    public void LoadingScreenSlidesInAndLoadsTheCurrentLevel()
     {
         World.Load("LevelLoading", () =>
         {
@@ -71,7 +71,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_NotesTouchedOnTheBeatScoreAndTheLevelEnds()
+    public void NotesTouchedOnTheBeatScoreAndTheLevelEnds()
     {
         World.Load("MorningTide");
         World.Do("wait 2.85", "tap 1024 1039", "wait 0.97", "tap 1024 180");
@@ -84,7 +84,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_PauseButtonStopsTheGameAndPlayResumesIt()
+    public void PauseButtonStopsTheGameAndPlayResumesIt()
     {
         World.Load("MorningTide");
         Assert.False(World.Get<PauseButton>().isActive);
@@ -97,7 +97,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_LevelEndCountsUpToTheLastScoreAndSharesIt()
+    public void LevelEndCountsUpToTheLastScoreAndSharesIt()
     {
         World.Load("LevelEnd", () =>
         {
@@ -113,7 +113,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_LevelMeasuresAreCappedCulledAndShownOneAtATime()
+    public void LevelMeasuresAreCappedCulledAndShownOneAtATime()
     {
         World.Load("OpeningVideo");
         GameObject go = new GameObject("Level");
@@ -134,7 +134,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_SfxManagerPlaysAKnownSoundAndIgnoresAnUnknownOne()
+    public void SfxManagerPlaysAKnownSoundAndIgnoresAnUnknownOne()
     {
         World.Load("Intro");
         Assert.Null(SfxManager.instance.CreateSound("Nothing"));
