@@ -150,9 +150,9 @@ public class Board : MonoBehaviour
     {
         if (animation && animation.isPlaying)
         {
-            foreach (AnimationState animation_loopVariable in animation)
+            foreach (AnimationState state in animation)
             {
-                animation_loopVariable.speed = 0;
+                state.speed = 0;
             }
         }
     }
@@ -161,9 +161,9 @@ public class Board : MonoBehaviour
     {
         if (animation && animation.isPlaying)
         {
-            foreach (AnimationState animation_loopVariable in animation)
+            foreach (AnimationState state in animation)
             {
-                animation_loopVariable.speed = 1f;
+                state.speed = 1f;
             }
         }
     }

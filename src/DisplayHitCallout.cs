@@ -25,32 +25,32 @@ public class DisplayHitCallout : MonoBehaviour
     public virtual void NoteHit(Note note)
     {
         // Spawns the callout at the note's position but keeps the prefab's own rotation.
-        GameObject prefab = (GameObject) Instantiate(calloutPrefab, note.transform.position, calloutPrefab.transform.rotation);
+        GameObject callout = (GameObject) Instantiate(calloutPrefab, note.transform.position, calloutPrefab.transform.rotation);
         HIT_TYPE hitType = note.hitType;
 
         // CLOSE has no case, so the prefab keeps whatever material it was built with.
         switch(hitType){
             case HIT_TYPE.MISS:{
-                    prefab.renderer.sharedMaterial = missMaterial;
+                    callout.renderer.sharedMaterial = missMaterial;
                     break;
                 }
             case HIT_TYPE.NICE: {
-                    prefab.renderer.sharedMaterial = niceMaterial;
+                    callout.renderer.sharedMaterial = niceMaterial;
                     break;
                 }
             case HIT_TYPE.PERFECT: {
-                    prefab.renderer.sharedMaterial = perfectMaterial;
+                    callout.renderer.sharedMaterial = perfectMaterial;
                     break;
                 }
         }
 
         // These writes go to the shared material, so they change every object using it, not just
         // this callout.
-        prefab.renderer.sharedMaterial.SetColor("_Color", _primaryColor);
-        prefab.renderer.sharedMaterial.SetColor("_SecondColor", _secondaryColor);
-        prefab.renderer.sharedMaterial.SetFloat("_Amount", Game.gradientAmount);
+        callout.renderer.sharedMaterial.SetColor("_Color", _primaryColor);
+        callout.renderer.sharedMaterial.SetColor("_SecondColor", _secondaryColor);
+        callout.renderer.sharedMaterial.SetFloat("_Amount", Game.gradientAmount);
         // A high render queue draws the callout after ordinary transparent geometry.
-        prefab.renderer.sharedMaterial.renderQueue = 3500;
+        callout.renderer.sharedMaterial.renderQueue = 3500;
     }
     #endregion Public Methods
 }

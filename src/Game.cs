@@ -184,8 +184,8 @@ public class Game : Timeable
 
     public virtual void DoPulse()
     {
-        GameObject prefab = (GameObject) Instantiate(PulsePrefab, PulsePrefab.transform.position, PulsePrefab.transform.rotation);
-        Pulse p = ((Pulse) prefab.GetComponent("Pulse"));
+        GameObject pulseObject = (GameObject) Instantiate(PulsePrefab, PulsePrefab.transform.position, PulsePrefab.transform.rotation);
+        Pulse p = ((Pulse) pulseObject.GetComponent("Pulse"));
         
         p.name = "Pulse";
         p.transform.parent = _pulseContainer.transform;

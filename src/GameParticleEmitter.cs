@@ -76,12 +76,12 @@ public class GameParticleEmitter : MonoBehaviour {
 	/// </summary>
 	public virtual void AssignColors(object primaryColor, object secondaryColor) {
 		for(int i = 0; i < _normalChildren.length; i++) {
-			ParticleEmitter tmp = (ParticleEmitter) _normalChildren[i];
+			ParticleEmitter emitter = (ParticleEmitter) _normalChildren[i];
 			
-			tmp.renderer.sharedMaterial.SetColor("_Color", (Color)primaryColor);
-			tmp.renderer.sharedMaterial.SetColor("_SecondColor", (Color)secondaryColor);
-			tmp.renderer.sharedMaterial.SetFloat("_Amount", Game.gradientAmount);
-			tmp.renderer.sharedMaterial.renderQueue = 3500;
+			emitter.renderer.sharedMaterial.SetColor("_Color", (Color)primaryColor);
+			emitter.renderer.sharedMaterial.SetColor("_SecondColor", (Color)secondaryColor);
+			emitter.renderer.sharedMaterial.SetFloat("_Amount", Game.gradientAmount);
+			emitter.renderer.sharedMaterial.renderQueue = 3500;
 		}
 		
 		_perfect.renderer.sharedMaterial.SetColor("_Color", (Color)primaryColor);
@@ -102,11 +102,11 @@ public class GameParticleEmitter : MonoBehaviour {
 		_normal.transform.position = pos;
 		
 		for(int i = 0; i < _normalChildren.length; i++) {
-			ParticleEmitter tmp = (ParticleEmitter) _normalChildren[i];
+			ParticleEmitter emitter = (ParticleEmitter) _normalChildren[i];
 			
-			tmp.renderer.sharedMaterial.SetFloat("_Amount", Game.gradientAmount);
+			emitter.renderer.sharedMaterial.SetFloat("_Amount", Game.gradientAmount);
 			
-			tmp.Emit();
+			emitter.Emit();
 		}
 	}
 	

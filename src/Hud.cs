@@ -31,21 +31,21 @@ public class Hud : MonoBehaviour
 			return;
 		}
 		
-		PlayButton				_play		= (PlayButton) playButton.GetComponent("PlayButton");
-									_play.isActive	= true;
+		PlayButton				play		= (PlayButton) playButton.GetComponent("PlayButton");
+									play.isActive	= true;
 		
-		RestartButton			_restart	= (RestartButton) restartButton.GetComponent("RestartButton");
-									_restart.isActive = true;
+		RestartButton			restart	= (RestartButton) restartButton.GetComponent("RestartButton");
+									restart.isActive = true;
 		
-		StopButton				_stop		= (StopButton) stopButton.GetComponent("StopButton");
-									_stop.isActive	= true;
+		StopButton				stop		= (StopButton) stopButton.GetComponent("StopButton");
+									stop.isActive	= true;
 		
 		pauseMenu.active		= true;
 		pauseButton.active		= false;
 		
 		// configure menu
-		PauseMenu				_pause		= (PauseMenu) pauseMenu.GetComponent("PauseMenu");
-									_pause.Show();
+		PauseMenu				pause		= (PauseMenu) pauseMenu.GetComponent("PauseMenu");
+									pause.Show();
 		
 		// pause game
 		_game.Pause();
@@ -65,17 +65,17 @@ public class Hud : MonoBehaviour
 			return;
 		}
 		
-		PlayButton				_play		= (PlayButton) playButton.GetComponent("PlayButton");
-									_play.isActive	= false;
+		PlayButton				play		= (PlayButton) playButton.GetComponent("PlayButton");
+									play.isActive	= false;
 		
-		RestartButton			_restart	= (RestartButton) restartButton.GetComponent("RestartButton");
-									_restart.isActive = false;
+		RestartButton			restart	= (RestartButton) restartButton.GetComponent("RestartButton");
+									restart.isActive = false;
 		
-		StopButton				_stop		= (StopButton) stopButton.GetComponent("StopButton");
-									_stop.isActive	= false;
+		StopButton				stop		= (StopButton) stopButton.GetComponent("StopButton");
+									stop.isActive	= false;
 		
-		PauseMenu				_menu		= (PauseMenu) pauseMenu.GetComponent("PauseMenu");
-		_menu.Hide();
+		PauseMenu				menu		= (PauseMenu) pauseMenu.GetComponent("PauseMenu");
+		menu.Hide();
 		
 		pauseButton.active		= true;
 		

@@ -126,7 +126,7 @@ public class Level : Timeable {
         }
 
         set {
-            Measure oldMeasure = null;
+            Measure measure = null;
 
             // An empty list, or setting the same value, does nothing.
             if(measures.Length == 0 || _currentMeasure == value)
@@ -136,22 +136,22 @@ public class Level : Timeable {
             // Measures.
             _currentMeasure = Mathf.Clamp(_currentMeasure, 0, measures.Length - 1);
 
-            oldMeasure = measures[_currentMeasure];
+            measure = measures[_currentMeasure];
 
-            if(oldMeasure){
-                oldMeasure.transform.parent = otherMeasureGO.transform;
-                oldMeasure.HideNotes();
+            if(measure){
+                measure.transform.parent = otherMeasureGO.transform;
+                measure.HideNotes();
             }
             
             // The requested index is clamped into range, so any out-of-range value shows the first
             // or last measure.
             _currentMeasure = Mathf.Clamp(value, 0, measures.Length - 1);
 
-            oldMeasure = measures[_currentMeasure];
+            measure = measures[_currentMeasure];
 
-            if(oldMeasure){
-                oldMeasure.transform.parent = transform;
-                oldMeasure.ShowNotes();
+            if(measure){
+                measure.transform.parent = transform;
+                measure.ShowNotes();
             }
         }
     }
@@ -243,11 +243,11 @@ public class Level : Timeable {
                 _numNotes = 0;
 
                 int i = 0;
-                Measure[] _measures = measures;
+                Measure[] allMeasures = measures;
 
-                for(int j = _measures.Length; i < j; i++){
-                    Measure _measure = _measures[i];
-                    _numNotes += _measure.transform.childCount;
+                for(int j = allMeasures.Length; i < j; i++){
+                    Measure measure = allMeasures[i];
+                    _numNotes += measure.transform.childCount;
                 }
             }
 

@@ -72,17 +72,17 @@ public class LevelSelect : MonoBehaviour
 				Vector3 difficultyPosition = difficulty.transform.position;
 				difficultyPosition.x = 0;
 				difficulty.transform.position = difficultyPosition;
-				HudDifficulty diffMesh = (HudDifficulty)difficulty.GetComponent(typeof(HudDifficulty));
-				diffMesh.difficulty = diff;
+				HudDifficulty heading = (HudDifficulty)difficulty.GetComponent(typeof(HudDifficulty));
+				heading.difficulty = diff;
 				position.y -= _spacing/3 * 2;
 
 				foreach(LevelData level in payload) {
 					GameObject go = (GameObject)Instantiate(itemPrefab, position, itemPrefab.transform.rotation);
 					go.transform.parent = transform;
-					LevelSelectItem lsi = (LevelSelectItem)go.GetComponent(typeof(LevelSelectItem));
-					lsi.Create(level);
+					LevelSelectItem item = (LevelSelectItem)go.GetComponent(typeof(LevelSelectItem));
+					item.Create(level);
 					// Items fade in one after another, 0.2 s apart in overall list order.
-					lsi.AnimateIn(0.2f * index);
+					item.AnimateIn(0.2f * index);
 					Collider col = go.collider;
 					_itemColliders[index] = col;
 					position.y -= _spacing;
@@ -180,8 +180,8 @@ public class LevelSelect : MonoBehaviour
 			} else {
 				// Deactivates the menu before loading so further taps and scrolling are ignored.
 				_isActive = false;
-				LevelSelectItem lsi = col.gameObject.GetComponent("LevelSelectItem") as LevelSelectItem;
-				Levels.GetInstance().currentLevelId = lsi.levelData.id;
+				LevelSelectItem item = col.gameObject.GetComponent("LevelSelectItem") as LevelSelectItem;
+				Levels.GetInstance().currentLevelId = item.levelData.id;
 				SfxManager.instance.PlaySound("MenuClick");
 				SendMessage("LoadLevel", col.gameObject);
 				_menuMusic.FadeOutAndDestroy();
@@ -212,9 +212,9 @@ public class LevelSelect : MonoBehaviour
 	private float _calcMovementPercent(float initialPosition, float finalPosition) {
 		float initialPercent = initialPosition / Screen.height;
 		float finalPercent = finalPosition / Screen.height;
-		float val1 = initialPercent - finalPercent;
-		float val2 = _percentMax * val1;
-		return val2 * -1;
+		float percentDelta = initialPercent - finalPercent;
+		float scaledDelta = _percentMax * percentDelta;
+		return scaledDelta * -1;
 	}
 
 	private float _updatePositionY(float additionalPercent) {

@@ -86,14 +86,14 @@ public class LevelSelectItem : MonoBehaviour {
 		
 		// Shows minutes and seconds and drops whole hours: 3725 seconds gives 2 and 5, shown as
 		// "2:05".
-		int secs = (int)level.lengthInSeconds % 3600 / 60;
-		int og_secs = (int)level.lengthInSeconds % 3600 % 60;
+		int minutes = (int)level.lengthInSeconds % 3600 / 60;
+		int seconds = (int)level.lengthInSeconds % 3600 % 60;
 		
-		string new_secs = (og_secs <= 9) ? "0" + og_secs : og_secs.ToString();
+		string paddedSeconds = (seconds <= 9) ? "0" + seconds : seconds.ToString();
 		
 		GameObject timeObj = transform.Find("header/time").gameObject;
 		TextMesh time = (TextMesh)timeObj.GetComponent(typeof(TextMesh));
-		time.text = secs + ":" + new_secs;
+		time.text = minutes + ":" + paddedSeconds;
 		
 		Bounds timeBounds = time.renderer.bounds;
 		
@@ -129,7 +129,7 @@ public class LevelSelectItem : MonoBehaviour {
 	}
 	
 	public virtual void FinishAnimateIn() {
-		float percent = 2f;
+		float animateTime = 2f;
 		// Saved progress is keyed by the song title, with a separate "_played" flag, so songs with
 		// the same title share one record.
 		float progress = PlayerPrefs.GetFloat(levelData.title);
@@ -144,7 +144,7 @@ public class LevelSelectItem : MonoBehaviour {
 				{"from", 0},
 				{"to", progress},
 				{"onupdate", "UpdatePercent"},
-				{"time", percent}
+				{"time", animateTime}
 			};
 			
 			iTween.ValueTo(gobj, hash);
@@ -153,7 +153,7 @@ public class LevelSelectItem : MonoBehaviour {
 		GameObject tgobj = this.gameObject;
 		Hashtable table = new Hashtable() {
 			{"a", 1},
-			{"time", percent}
+			{"time", animateTime}
 		};
 		
 		iTween.ColorTo(tgobj, table);

@@ -14,11 +14,11 @@ public class LevelSelectTransition : MonoBehaviour {
 	public AsyncOperation async;
 	
 	public virtual void Awake() {
-		Material findMat = transform.parent.Find("headings/song_loading").gameObject.renderer.material;
-		Color mat = findMat.GetColor("_Color");
+		Material material = transform.parent.Find("headings/song_loading").gameObject.renderer.material;
+		Color color = material.GetColor("_Color");
 		
-		mat.a = 0;
-		findMat.SetColor("_Color", mat);
+		color.a = 0;
+		material.SetColor("_Color", color);
 	}
 	
 	public virtual void Start() {

@@ -16,7 +16,7 @@ using UnityScript.Lang;
 public class Levels : MonoBehaviour
 {
     [NonSerialized()]
-    private static Levels _INSTANCE;
+    private static Levels _instance;
     
     public LevelData[] levels;
     
@@ -29,7 +29,7 @@ public class Levels : MonoBehaviour
     
     public Levels()
     {
-        _INSTANCE = this;
+        _instance = this;
     }
     
     public virtual void Awake()
@@ -45,7 +45,7 @@ public class Levels : MonoBehaviour
     public virtual void BuildHash()
     {
         _hash = new Hashtable();
-        UnityScript.Lang.Array l = new UnityScript.Lang.Array();
+        UnityScript.Lang.Array allLevels = new UnityScript.Lang.Array();
         int i = 0;
         for (int index = 0; index < sortedLevels.Length; index++)
         {
@@ -56,12 +56,12 @@ public class Levels : MonoBehaviour
                 {
                     level.id = i;
                     _hash[level.title] = level;
-                    l.Push(level);
+                    allLevels.Push(level);
                     i++;
                 }
             }
         }
-        levels = (LevelData[])l.ToBuiltin(typeof(LevelData));
+        levels = (LevelData[])allLevels.ToBuiltin(typeof(LevelData));
     }
     
     public virtual LevelData GetDataByName(string levelName)
@@ -97,14 +97,14 @@ public class Levels : MonoBehaviour
     
     public static Levels GetInstance()
     {
-        if (!_INSTANCE)
+        if (!_instance)
         {
             GameObject o = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("prefabs/ApplicationData"));
-            _INSTANCE = (Levels)o.GetComponent(typeof(Levels));
-            _INSTANCE.currentLevelId = 0;
-            _INSTANCE.BuildHash();
+            _instance = (Levels)o.GetComponent(typeof(Levels));
+            _instance.currentLevelId = 0;
+            _instance.BuildHash();
         }
-        return _INSTANCE;
+        return _instance;
     }
     
     /// <summary>
@@ -138,12 +138,12 @@ public class Levels : MonoBehaviour
         xmls.Serialize(stream, sortedLevels);
         stream.Position = 0;
         doc.Load(stream);
-        string json_str = doc.InnerXml;
+        string xml = doc.InnerXml;
         stream.Close();
         stream.Dispose();
-        StreamWriter swt = File.CreateText(Application.dataPath + "/Resources/levels.xml");
-        swt.Write(json_str);
-        swt.Close();
+        StreamWriter writer = File.CreateText(Application.dataPath + "/Resources/levels.xml");
+        writer.Write(xml);
+        writer.Close();
     }
     
     /// <summary>
@@ -161,11 +161,11 @@ public class Levels : MonoBehaviour
                 int j = lvls.Count;
                 while ((--j) >= 0)
                 {
-                    LevelData obj = lvls[j];
-                    if (obj.difficulty != diff)
+                    LevelData level = lvls[j];
+                    if (level.difficulty != diff)
                     {
-                        lvls.Remove(obj);
-                        sortedLevels[UnityBuiltins.parseInt((int)obj.difficulty) - 1].Add(obj);
+                        lvls.Remove(level);
+                        sortedLevels[UnityBuiltins.parseInt((int)level.difficulty) - 1].Add(level);
                     }
                 }
             }

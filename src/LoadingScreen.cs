@@ -28,22 +28,22 @@ public class LoadingScreen : MonoBehaviour
         gameObject.AddComponent(loadingScreenTransition);
         Note.first = true;
         LevelData level = Levels.GetInstance().currentLevel;
-        LevelSelectItem lsi = (LevelSelectItem)levelSelectItem.GetComponent(typeof(LevelSelectItem));
-        lsi.Create(level);
-        lsi.LoopProgress();
-        lsi.ChangeRenderer(true);
-        lsi.RemoveProgress();
+        LevelSelectItem item = (LevelSelectItem)levelSelectItem.GetComponent(typeof(LevelSelectItem));
+        item.Create(level);
+        item.LoopProgress();
+        item.ChangeRenderer(true);
+        item.RemoveProgress();
         if (loadingScreenTransition == "FadeIn")
         {
-            lsi.LoopProgress();
+            item.LoopProgress();
         }
         loadingScreenTransition = "FadeIn";
     }
     
     public virtual void StartAnimation()
     {
-        LevelSelectItem lsi = (LevelSelectItem)levelSelectItem.GetComponent(typeof(LevelSelectItem));
-        lsi.LoopProgress();
+        LevelSelectItem item = (LevelSelectItem)levelSelectItem.GetComponent(typeof(LevelSelectItem));
+        item.LoopProgress();
     }
     
     [System.Diagnostics.DebuggerStepThrough()]

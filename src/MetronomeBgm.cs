@@ -106,16 +106,16 @@ public class MetronomeBgm : Metronome {
 	
 	public override void FixedUpdate() {
 		int downbeat = (int)Math.Floor((double)currentSample / samplesPerSixteenth);
-		int _deltaSamples = Mathf.Abs(currentSample - downbeat * samplesPerSixteenth);
+		int deltaSamples = Mathf.Abs(currentSample - downbeat * samplesPerSixteenth);
 		// No beat fires when currentSample lands exactly on a sixteenth boundary. _lastBeat makes
 		// each sixteenth fire only once.
-		if (_deltaSamples > 0 && _deltaSamples < samplesPerSixteenth) {
+		if (deltaSamples > 0 && deltaSamples < samplesPerSixteenth) {
 			if (_lastBeat != downbeat) {
 				Beat();
 				_lastBeat = downbeat;
 			}
 		}
-		_lastDeltaSamples = _deltaSamples;
+		_lastDeltaSamples = deltaSamples;
 	}
 	
 	public override float GetMeasurePercent(int measure) {

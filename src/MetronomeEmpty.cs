@@ -45,19 +45,19 @@ public class MetronomeEmpty : Metronome {
 	}
 	
 	public override void FixedUpdate() {
-		float _samplesPerUpdate = Time.deltaTime * 1000 / msPerSample;
-		_timeSamples = (int)(_timeSamples + _samplesPerUpdate);
+		float samplesPerUpdate = Time.deltaTime * 1000 / msPerSample;
+		_timeSamples = (int)(_timeSamples + samplesPerUpdate);
 		
 		// Rounds down, so negative samples in the count-in fall in their own sixteenths.
 		int downbeat = (int)Math.Floor((double)currentSample / samplesPerSixteenth);
-		int _deltaSamples = Mathf.Abs(currentSample - downbeat * samplesPerSixteenth);
-		if (_deltaSamples > 0 && _deltaSamples < samplesPerSixteenth) {
+		int deltaSamples = Mathf.Abs(currentSample - downbeat * samplesPerSixteenth);
+		if (deltaSamples > 0 && deltaSamples < samplesPerSixteenth) {
 			if (_lastBeat != downbeat) {
 				Beat();
 				_lastBeat = downbeat;
 			}
 		}
-		_lastDeltaSamples = _deltaSamples;
+		_lastDeltaSamples = deltaSamples;
 	}
 	
 	public override float GetMeasurePercent(int measure) {

@@ -114,11 +114,11 @@ public class Note : MusicElement {
 	}
 	
 	public virtual void InitNoteTiming() {
-		int _samplesPerSixteenth = metronome.samplesPerSixteenth;
+		int samplesPerSixteenth = metronome.samplesPerSixteenth;
 		// A hit counts as perfect within 0.75 of a sixteenth of the beat, and nice within 2
 		// sixteenths.
-		_SampleTimeRangePerfect = _samplesPerSixteenth * 0.75f;
-		_SampleTimeRange = _samplesPerSixteenth * 2;
+		_SampleTimeRangePerfect = samplesPerSixteenth * 0.75f;
+		_SampleTimeRange = samplesPerSixteenth * 2;
 		_endSixteenth = measure * metronome.sixteenthsPerMeasure + beat;
 		// A note travels 4 sixteenths per ring. With 5 rings it starts 16 sixteenths before its
 		// beat.
@@ -131,11 +131,11 @@ public class Note : MusicElement {
 		
 		_scalarSixteenthLength = 1/_totalSixteenths;
 		
-		float _endAnimationTranslatedTime = _SampleTimeRange / _samplesPerSixteenth * _scalarSixteenthLength;
+		float endAnimationTranslatedTime = _SampleTimeRange / samplesPerSixteenth * _scalarSixteenthLength;
 		_expandAnimationStart = 1 - _beatLength;
 		// The note outlives its beat by the nice window: 2 sixteenths out of 16 gives an end at
 		// 1.125.
-		_noteAnimationEnd = 1 + _endAnimationTranslatedTime;
+		_noteAnimationEnd = 1 + endAnimationTranslatedTime;
 		_autoPlayRange = _SampleTimeRangePerfect;
 	}
 	

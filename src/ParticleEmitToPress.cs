@@ -31,10 +31,10 @@ public class ParticleEmitToPress : MonoBehaviour {
 	
 	public virtual void ShowParticles(Vector3 pos) {
 		for(int i = 0; i < _particleSystems.length; i++) {
-			GameObject tmp = (GameObject)_particleSystems[i];
+			GameObject effect = (GameObject)_particleSystems[i];
 			
-			tmp.transform.position = pos;
-			tmp.particleEmitter.Emit();
+			effect.transform.position = pos;
+			effect.particleEmitter.Emit();
 		}
 	}
 

@@ -26,7 +26,7 @@ public class StartingNote : MonoBehaviour
 	public float p;
 	float _currentNoteAlpha;
 	GameObject _trail;
-	TrailRenderer _tr;
+	TrailRenderer _trailRenderer;
 	public StartingNote()
 	{
 	}
@@ -42,17 +42,17 @@ public class StartingNote : MonoBehaviour
 		// The trail is pushed to z -4 so it draws in front of the note.
 		trailPosition.z = -4;
 		_trail.transform.position = trailPosition;
-		_tr = (TrailRenderer)_trail.GetComponent(typeof(TrailRenderer));
+		_trailRenderer = (TrailRenderer)_trail.GetComponent(typeof(TrailRenderer));
 		renderer.sharedMaterial.SetColor("_Color", _intro.primaryColor);
 		renderer.sharedMaterial.SetColor("_SecondColor", _intro.secondaryColor);
 		renderer.sharedMaterial.SetFloat("_Amount", 1);
 		GameObject gray = GameObject.Find("Gray");
-		Material goodMaterial = Board.GetInstance().rings[0].renderer.material;
+		Material ringMaterial = Board.GetInstance().rings[0].renderer.material;
 		// The Gray object copies the first ring's material values so the two look the same.
-		gray.renderer.sharedMaterial.SetColor("_Color", goodMaterial.GetColor("_Color"));
-		gray.renderer.sharedMaterial.SetColor("_SecondColor", goodMaterial.GetColor("_SecondColor"));
-		gray.renderer.sharedMaterial.SetFloat("_Radius", goodMaterial.GetFloat("_Radius"));
-		gray.renderer.sharedMaterial.SetFloat("_Amount", goodMaterial.GetFloat("_Amount"));
+		gray.renderer.sharedMaterial.SetColor("_Color", ringMaterial.GetColor("_Color"));
+		gray.renderer.sharedMaterial.SetColor("_SecondColor", ringMaterial.GetColor("_SecondColor"));
+		gray.renderer.sharedMaterial.SetFloat("_Radius", ringMaterial.GetFloat("_Radius"));
+		gray.renderer.sharedMaterial.SetFloat("_Amount", ringMaterial.GetFloat("_Amount"));
 		gray.renderer.sharedMaterial.renderQueue = 3500;
 		// Perfect window is half a sixteenth and nice window is two sixteenths; at 5512 samples
 		// per sixteenth those are 2756 and 11024.
@@ -105,9 +105,9 @@ public class StartingNote : MonoBehaviour
 		while (_growTime - waitTime <= growTime)
 		{
 			transform.localScale = Vector3.Lerp(new Vector3(0.1f, 0.1f, 0.1f), _startScale, (_growTime - waitTime) / growTime);
-			if ((bool)_tr)
+			if ((bool)_trailRenderer)
 			{
-				_tr.startWidth = transform.localScale.x * 10;
+				_trailRenderer.startWidth = transform.localScale.x * 10;
 			}
 			_growTime += Time.deltaTime;
 			yield return null;
@@ -125,8 +125,8 @@ public class StartingNote : MonoBehaviour
 	
 	public virtual void AnimationOut()
 	{
-		float pp = 1 - position;
-		transform.localScale = Vector3.Lerp(_startScale, maxScale, pp);
+		float remaining = 1 - position;
+		transform.localScale = Vector3.Lerp(_startScale, maxScale, remaining);
 	}
 	
 	public virtual void LateUpdate()

@@ -67,20 +67,20 @@ public	class levelenditem : MonoBehaviour
 		string artistName = level.artistName.ToLower();
 		float offset = 10;
 
-		Bounds titleWidth = title.renderer.bounds;
-		Bounds byWidth = byMesh.renderer.bounds;
+		Bounds titleBounds = title.renderer.bounds;
+		Bounds byBounds = byMesh.renderer.bounds;
 		float width;
 
 		if(!string.IsNullOrEmpty(artistName)) {
 			// Places "by" after the title and the artist after "by", each separated by the same
 			// fixed offset, using bounds measured before the artist text is set.
-			var by = (title.transform.position.x + titleWidth.size.x + offset);
+			var byX = (title.transform.position.x + titleBounds.size.x + offset);
 			Vector3 byPosition = byMesh.transform.position;
-			byPosition.x = by;
+			byPosition.x = byX;
 			byMesh.transform.position = byPosition;
-			var art = byMesh.transform.position.x + byWidth.size.x + offset;
+			var artistX = byMesh.transform.position.x + byBounds.size.x + offset;
 			Vector3 artistPosition = artist.transform.position;
-			artistPosition.x = art;
+			artistPosition.x = artistX;
 			artist.transform.position = artistPosition;
 			width = 10000000;
 			artistName = artistName + ".";
@@ -134,12 +134,12 @@ public	class levelenditem : MonoBehaviour
 
 	public virtual void FinishAnimateIn()
 	{
-		float animationSpeed = 2;
+		float animationTime = 2;
 
 		// Tweens the bar from 0 to the saved last score, which is treated as a 0..1 fraction by
 		// UpdatePercent.
-		iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", _score, "onupdate", "UpdatePercent", "time", animationSpeed));
-		iTween.ColorTo(gameObject, iTween.Hash("a", 1, "time", animationSpeed));
+		iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", _score, "onupdate", "UpdatePercent", "time", animationTime));
+		iTween.ColorTo(gameObject, iTween.Hash("a", 1, "time", animationTime));
 
 		ChangeRenderer(true);
 	
@@ -153,10 +153,10 @@ public	class levelenditem : MonoBehaviour
 
 	public virtual void AnimatePerfect()
 	{
-		float animationSpeed = 2;
+		float animationTime = 2;
 
 		float perfect = PlayerPrefs.GetFloat(level.title + "_Perfect");
-		iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", perfect, "onupdate", "UpdatePerfect", "oncomplete", "AnimatePerfectMsg", "time", animationSpeed));
+		iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", perfect, "onupdate", "UpdatePerfect", "oncomplete", "AnimatePerfectMsg", "time", animationTime));
 		
 	}
 
