@@ -67,7 +67,7 @@ public class Metronome : UnityEngine.MonoBehaviour {
 	
 	public virtual void Beat() {
 		// A down beat fires on every 4th sixteenth, that is once per beat unit.
-		if (_cursor % 4 == 0) DownBeat();
+		if (_cursor % _beatUnit == 0) DownBeat();
 		if((_cursor += 1) >= _sixteenthsPerMeasure) _cursor = 0;
 	}
 	
@@ -116,7 +116,7 @@ public class Metronome : UnityEngine.MonoBehaviour {
 	public virtual int samplesPerSixteenth { get { return _samplesPerSixteenth; } }
 	public virtual int sixteenthsPerMeasure { get { return _sixteenthsPerMeasure; } } 
 	public virtual int samplesPerMeasure { get { return _sixteenthsPerMeasure * _samplesPerSixteenth; } } 
-	public virtual float secondsPerDownBeat { get { return _msPerSixteenth*4/1000; } }
+	public virtual float secondsPerDownBeat { get { return _msPerSixteenth*_beatUnit/1000; } }
 	
 	public virtual float msPerSample { get { return _msPerSample; } }
 	
