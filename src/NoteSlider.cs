@@ -1,5 +1,7 @@
 using UnityEngine;
-using System;[Serializable]
+using System;
+
+[Serializable]
 [RequireComponent(typeof(MeshFilter))]
 [ExecuteInEditMode]
 [RequireComponent(typeof(MeshRenderer))]
@@ -156,7 +158,7 @@ public class NoteSlider : MusicElement
         {
             NoteSliderSection section   = new NoteSliderSection();
 
-            float                   a   = float.Parse (i.ToString()) / (float)_vertexCount;
+            float                   a   = (float)i / _vertexCount;
 
             // The first half of the sweep turns from the start normal to the chord normal, and the
             // second half turns from there to the end normal. This puts the chord normal at the
@@ -213,7 +215,7 @@ public class NoteSlider : MusicElement
             section             = _sections[i];
             
             float               offsetU     = 0;    // offset for UV wrapping
-			float       normalizedI = Mathf.Clamp01(float.Parse(i.ToString()) / (_sections.Length - 1));
+			float       normalizedI = Mathf.Clamp01((float)i / (_sections.Length - 1));
             float       lengthI     = normalizedI * _length;            
 
             // The first and last _capSize units of length each get _textureCapRatio of the
