@@ -25,19 +25,18 @@ public class ClickPulse : MonoBehaviour
     public virtual void Update()
     {
         Vector3 p = default(Vector3);
-        GameObject clone = null;
         foreach (Touch evt in Input.touches)
         {
             if (evt.phase == TouchPhase.Began)
             {
                 p = Camera.main.ScreenToWorldPoint(new Vector3(evt.position.x, evt.position.y, transform.position.z));
-                clone = (GameObject)UnityEngine.Object.Instantiate(PulseObject, p, PulseObject.transform.rotation);
+                UnityEngine.Object.Instantiate(PulseObject, p, PulseObject.transform.rotation);
             }
         }
         if (Input.GetButtonDown("Fire1"))
         {
             p = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            clone = (GameObject)UnityEngine.Object.Instantiate(PulseObject, p, PulseObject.transform.rotation);
+            UnityEngine.Object.Instantiate(PulseObject, p, PulseObject.transform.rotation);
         }
     }
 }

@@ -29,14 +29,13 @@ public class HudButton : MonoBehaviour
 	
 	public virtual void OnGUI ()
 	{
-		bool			active			= true;
 		Rect			rect			= guiTexture.pixelInset;
 		
 		// pixelInset measures y from the bottom, while GUI rects measure from the top, so the y
 		// value is flipped.
 		rect.y							= Screen.height - rect.y - rect.height;
 
-		if (GUI.Button (rect, string.Empty, _buttonStyle) && isActive == active)
+		if (GUI.Button (rect, string.Empty, _buttonStyle) && isActive)
 		{
 			 OnClick ();
 		}
@@ -54,9 +53,7 @@ public class HudButton : MonoBehaviour
 	/// </summary>
 	public virtual void OnClick()
 	{
-		bool			active			= true;
-		
-		if (isActive == active)
+		if (isActive)
 		{
 			// disable all buttons
 			HudButton[]		buttons		= (HudButton[]) FindObjectsOfType(typeof(HudButton));
@@ -89,13 +86,11 @@ public class HudButton : MonoBehaviour
 		
 		set
 		{
-			bool		active			= true;
-			
 			if (value != _active)
 			{
 				_active = value;
 				
-				if (changeAlphaOnPress == active)
+				if (changeAlphaOnPress)
 				{
 					_draw ();
 				}
@@ -106,14 +101,12 @@ public class HudButton : MonoBehaviour
 	
 	private void _draw()
 	{
-		bool			active			= true;
-		
-		if (_texture == true)
+		if (_texture)
 		{
 			// Disabled buttons are drawn at alpha 0.1 and active ones at 0.5.
 			Color		newColor		= new Color (0.5f, 0.5f, 0.5f, 0.1f);
 
-			if (isActive == active)
+			if (isActive)
 			{
 				newColor				= new Color (0.5f, 0.5f, 0.5f, 0.5f);
 

@@ -43,8 +43,7 @@ public class LevelSelect : MonoBehaviour
 		_scrollSound = SfxManager.instance.CreateSound("ScrollClick");
 
 		Levels levels = Levels.GetInstance();
-		List<LevelData>[] sorted;
-		sorted = levels.sortedLevels;
+		List<LevelData>[] sorted = levels.sortedLevels;
 		int itemLength = 0;
 		foreach (List<LevelData> levelList in sorted) {
 			if (levelList != null) itemLength += levelList.Count;
@@ -105,8 +104,7 @@ public class LevelSelect : MonoBehaviour
 		GameObject musicObj = GameObject.Find("/MenuMusic");
 		
 		if(musicObj == null) {
-			GameObject mPrab = menuMusicPrefab;
-			musicObj = (GameObject)Instantiate(mPrab, mPrab.transform.position, mPrab.transform.rotation);
+			musicObj = (GameObject)Instantiate(menuMusicPrefab, menuMusicPrefab.transform.position, menuMusicPrefab.transform.rotation);
 		}
 
 		_menuMusic = musicObj.GetComponent(typeof(MenuMusic)) as MenuMusic;
@@ -126,7 +124,7 @@ public class LevelSelect : MonoBehaviour
 					// In the editor a click only selects when the pointer did not move at all
 					// since the last drag step.
 					if(_activeTouchY == Input.mousePosition.y) col = _checkHits(Input.mousePosition);
-					if(col != null) _loadLevel(col as Collider);
+					if(col != null) _loadLevel(col);
 				}
 
 				if(Input.GetButton("Fire1") && _isTracking == true) {
@@ -150,7 +148,7 @@ public class LevelSelect : MonoBehaviour
 				if(!_isTracking) {
 					float distance = Mathf.Abs(_activeTouchY - touch.position.y);
 					if(distance <= _pressDistance) col = _checkHits(touch.position);
-					if(col != null) _loadLevel(col as Collider);
+					if(col != null) _loadLevel(col);
 				} else {
 					_positionY = _updatePositionY(_calcMovementPercent(_initialTouchY, touch.position.y));
 					_initialTouchY = touch.position.y;

@@ -108,16 +108,13 @@ public class LevelSelectItem : MonoBehaviour {
 	}
 
 	public virtual void ChangeRenderer(bool isEnabled) {
-		Component[] rends = null;
-		
-		rends = gameObject.GetComponentsInChildren(typeof(Renderer), false);
+		Component[] rends = gameObject.GetComponentsInChildren(typeof(Renderer), false);
 		
 		foreach(Renderer ren in rends)
 			ren.enabled = isEnabled;
 	}
 	
 	public virtual void AnimateIn(float delay) {
-		GameObject gobj = this.gameObject;
 		Hashtable hash = new Hashtable() {
 			{"a", 0},
 			{"time", 0},
@@ -125,7 +122,7 @@ public class LevelSelectItem : MonoBehaviour {
 			{"oncomplete", "FinishAnimateIn"}
 		};
 		
-		iTween.ColorTo(gobj, hash);
+		iTween.ColorTo(gameObject, hash);
 	}
 	
 	public virtual void FinishAnimateIn() {
@@ -139,7 +136,6 @@ public class LevelSelectItem : MonoBehaviour {
 		if(progress <= 0 && PlayerPrefs.GetInt(levelData.title + "_played") == 0) {
 			UpdatePercent(-1);
 		} else {
-			GameObject gobj = this.gameObject;
 			Hashtable hash = new Hashtable() {
 				{"from", 0},
 				{"to", progress},
@@ -147,16 +143,15 @@ public class LevelSelectItem : MonoBehaviour {
 				{"time", animateTime}
 			};
 			
-			iTween.ValueTo(gobj, hash);
+			iTween.ValueTo(gameObject, hash);
 		}
 		
-		GameObject tgobj = this.gameObject;
 		Hashtable table = new Hashtable() {
 			{"a", 1},
 			{"time", animateTime}
 		};
 		
-		iTween.ColorTo(tgobj, table);
+		iTween.ColorTo(gameObject, table);
 		ChangeRenderer(true);
 	}
 	
@@ -177,7 +172,6 @@ public class LevelSelectItem : MonoBehaviour {
 		float start = Convert.ToSingle(value["start"]);
 		float end = Convert.ToSingle(value["end"]);
 		
-		GameObject gobj = this.gameObject;
 		Hashtable hash = new Hashtable() {
 			{"from", start},
 			{"to", end},
@@ -190,11 +184,10 @@ public class LevelSelectItem : MonoBehaviour {
 			}}
 		};
 		
-		iTween.ValueTo(gobj, hash);
+		iTween.ValueTo(gameObject, hash);
 	}
 	
 	public virtual void LoopProgress() {
-		GameObject gobj = this.gameObject;
 		Hashtable hash = new Hashtable() {
 			{"from", _percent},
 			{"to", 1},
@@ -207,7 +200,7 @@ public class LevelSelectItem : MonoBehaviour {
 			}}
 		};
 		
-		iTween.ValueTo(gobj, hash);
+		iTween.ValueTo(gameObject, hash);
 	}
 	
 	/// <summary>

@@ -33,7 +33,6 @@ public class LevelSelectTransition : MonoBehaviour {
 	public virtual IEnumerator LoadLevel(GameObject selectedObject) {
 		foreach(Transform child in transform) {
 			if(child != selectedObject.transform) {
-				GameObject gobj = child.gameObject;
 				Hashtable hash = new Hashtable() {
 					{"alpha", 1},
 					{"amount", 0},
@@ -41,7 +40,7 @@ public class LevelSelectTransition : MonoBehaviour {
 					{"oncomplete", "Destroy"}
 				};
 				
-				iTween.FadeTo(gobj, hash);
+				iTween.FadeTo(child.gameObject, hash);
 			}
 		}
 		

@@ -53,18 +53,15 @@ public class PressDetection : MonoBehaviour
 
     private bool _detectHit(Vector2 inputPosition)
     {
-        const bool debug = true;
-
         Vector3 worldPosition = Camera.main.ScreenToWorldPoint(
             new Vector3(inputPosition.x, inputPosition.y, 0)
             );
 
-        // Matches only when drawObject is true, and then draws a debug sphere sized to the
-        // detection diameter.
-        if(drawObject == debug) {
-            GameObject temp = (GameObject) Instantiate(debugPrefab, worldPosition, debugPrefab.transform.rotation);
+        // Only when drawObject is set, draws a debug sphere sized to the detection diameter.
+        if(drawObject) {
+            GameObject debugSphere = (GameObject) Instantiate(debugPrefab, worldPosition, debugPrefab.transform.rotation);
            
-            temp.transform.localScale = new Vector3(detectionRange * 2, detectionRange * 2, detectionRange * 2);
+            debugSphere.transform.localScale = new Vector3(detectionRange * 2, detectionRange * 2, detectionRange * 2);
         }
 
         Collider[] cols = Physics.OverlapSphere(worldPosition, detectionRange);
@@ -75,8 +72,8 @@ public class PressDetection : MonoBehaviour
         // Hits beyond 3000 units are never chosen, and the nearest enabled collider wins.
         float closestNote = 3000;
 
-        for(float i = 0; i < cols.Length; i++){
-            Collider currentHit = (Collider)cols[(int)i];
+        for(int i = 0; i < cols.Length; i++){
+            Collider currentHit = cols[i];
 
             // Colliders on hidden renderers are skipped, so invisible notes cannot be hit.
             if(currentHit.renderer.enabled == false){

@@ -28,9 +28,8 @@ public class ProgressItem : MonoBehaviour
 		SetProgressPercent(1f);
 	}
 	
-	public virtual void SetProgressPercent(float value)
+	public virtual void SetProgressPercent(float percent)
 	{
-		float percent = value;
 		// The mask shrinks as percent rises: at 0 it covers the full bar width, at 1 it has zero
 		// width.
 		maskQuad.size = new Vector2(Mathf.Lerp(barQuad.size.x, 0, percent), maskQuad.size.y);

@@ -23,11 +23,10 @@ public class Pulse : MonoBehaviour
           
         setAlpha(0);
         _drawCircle.ForceRedraw();
-        float temp;
-        Vector3 tempPosition = gameObject.transform.position;
+        Vector3 position = gameObject.transform.position;
         // Pulled to z -10 so the ring draws in front of the board.
-        tempPosition.z = temp = -10;
-        gameObject.transform.position = tempPosition;
+        position.z = -10;
+        gameObject.transform.position = position;
     }
 
     public virtual void Start()

@@ -105,7 +105,7 @@ public class StartingNote : MonoBehaviour
 		while (_growTime - waitTime <= growTime)
 		{
 			transform.localScale = Vector3.Lerp(new Vector3(0.1f, 0.1f, 0.1f), _startScale, (_growTime - waitTime) / growTime);
-			if ((bool)_trailRenderer)
+			if (_trailRenderer)
 			{
 				_trailRenderer.startWidth = transform.localScale.x * 10;
 			}

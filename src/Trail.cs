@@ -115,7 +115,7 @@ public class Trail : MonoBehaviour
 				// The fraction runs from the oldest point (0) toward the newest. Width and colour
 				// are blended from endWidth and colors[1] at the old end to startWidth and
 				// colors[0] at the new end.
-				float percent	= float.Parse(i.ToString()) / _points.Count;
+				float percent	= (float)i / _points.Count;
 				Vector3 from	= _points[i].position     - transform.position;
 				Vector3 to		= _points[i + 1].position - transform.position;
 				Vector3 dir		= to - from;

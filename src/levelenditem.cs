@@ -117,11 +117,10 @@ public	class levelenditem : MonoBehaviour
 
 	public virtual void ChangeRenderer(bool isEnabled)
 	{
-		Component[] renderers = null;
-		renderers = gameObject.GetComponentsInChildren(typeof(Renderer), false);
-		foreach(Component r in renderers)
+		Component[] renderers = gameObject.GetComponentsInChildren(typeof(Renderer), false);
+		foreach(Renderer r in renderers)
 		{
-			(r as Renderer).enabled = isEnabled;
+			r.enabled = isEnabled;
 		}
 		(gameObject.transform.Find("perfect_msg")).gameObject.renderer.enabled = false;
 	}
