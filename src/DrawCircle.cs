@@ -125,13 +125,13 @@ public class DrawCircle : MonoBehaviour
 			
 			// The vertex count grows with the radius: 25 at radius 0, up to 75 at radius 1000 and
 			// above. For example, radius 500 gives 50.
-			int             _vertex     = (int)Mathf.Lerp (25, 75, _radius / 1000);
+			int             count       = (int)Mathf.Lerp (25, 75, _radius / 1000);
 			
-			if (_vertex < 10)           {   _vertex = 10;   }
+			if (count < 10)             {   count = 10;   }
 			
-			if (_vertex > 75)           {   _vertex = 75;   }
+			if (count > 75)             {   count = 75;   }
 			
-			vertexCount                 = _vertex;
+			vertexCount                 = count;
 		}
 	}
 	

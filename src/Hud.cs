@@ -34,7 +34,7 @@ public class Hud : MonoBehaviour
 		PlayButton				play		= (PlayButton) playButton.GetComponent("PlayButton");
 									play.isActive	= true;
 		
-		RestartButton			restart	= (RestartButton) restartButton.GetComponent("RestartButton");
+		RestartButton			restart		= (RestartButton) restartButton.GetComponent("RestartButton");
 									restart.isActive = true;
 		
 		StopButton				stop		= (StopButton) stopButton.GetComponent("StopButton");
@@ -68,7 +68,7 @@ public class Hud : MonoBehaviour
 		PlayButton				play		= (PlayButton) playButton.GetComponent("PlayButton");
 									play.isActive	= false;
 		
-		RestartButton			restart	= (RestartButton) restartButton.GetComponent("RestartButton");
+		RestartButton			restart		= (RestartButton) restartButton.GetComponent("RestartButton");
 									restart.isActive = false;
 		
 		StopButton				stop		= (StopButton) stopButton.GetComponent("StopButton");

@@ -32,20 +32,20 @@ public class HudDifficulty : MonoBehaviour
 		{
 			_spacing = value;
 			float totalWidth = 0;
-			foreach (HudDifficultyIndicator i in indicators)
+			foreach (HudDifficultyIndicator indicator in indicators)
 			{
-				totalWidth += i.quad.size.x;
+				totalWidth += indicator.quad.size.x;
 				totalWidth += _spacing;
 			}
 			// The loop adds one gap too many, after the last pip, so it is removed here.
 			totalWidth -= _spacing;
 			float currentX = -totalWidth / 2;
-			foreach (HudDifficultyIndicator i in indicators)
+			foreach (HudDifficultyIndicator indicator in indicators)
 			{
-				Vector3 localPosition = i.transform.localPosition;
+				Vector3 localPosition = indicator.transform.localPosition;
 				localPosition.x = currentX;
-				i.transform.localPosition = localPosition;
-				currentX += i.quad.size.x + _spacing;
+				indicator.transform.localPosition = localPosition;
+				currentX += indicator.quad.size.x + _spacing;
 			}
 		}
 	}

@@ -60,10 +60,10 @@ public class LevelSelect : MonoBehaviour
 			// Assumes sortedLevels is indexed in the same order as the LEVEL_DIFFICULTY enum
 			// values.
 			LEVEL_DIFFICULTY diff = (LEVEL_DIFFICULTY)Enum.GetValues(typeof(LEVEL_DIFFICULTY)).GetValue(i);
-			List<LevelData> payload = sorted[i];
+			List<LevelData> group = sorted[i];
 			
 			// Null difficulty groups get no heading and take no vertical space.
-			if(payload != null) {
+			if(group != null) {
 				// Each heading uses a third of the spacing above and two thirds below it.
 				position.y -= _spacing/2;
 				GameObject difficulty = (GameObject)Instantiate(difficultyPrefab, position, difficultyPrefab.transform.rotation);
@@ -75,7 +75,7 @@ public class LevelSelect : MonoBehaviour
 				heading.difficulty = diff;
 				position.y -= _spacing/3 * 2;
 
-				foreach(LevelData level in payload) {
+				foreach(LevelData level in group) {
 					GameObject go = (GameObject)Instantiate(itemPrefab, position, itemPrefab.transform.rotation);
 					go.transform.parent = transform;
 					LevelSelectItem item = (LevelSelectItem)go.GetComponent(typeof(LevelSelectItem));
