@@ -43,7 +43,6 @@ public class ArtistName : MonoBehaviour
     /// Holds white for 2 seconds, then lerps to gray over 2 seconds. At t = 0.5 the lerp factor is
     /// (2 - 0.5) / 2 = 0.75.
     /// </summary>
-    [System.Diagnostics.DebuggerStepThrough()]
     public virtual IEnumerator FadeOut()
     {
         yield return new WaitForSeconds(2);

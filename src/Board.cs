@@ -98,7 +98,6 @@ public class Board : MonoBehaviour
     /// 4 rings the fade takes two measures and StartLevel is sent halfway through. Otherwise it is
     /// sent before the fade begins.
     /// </summary>
-    [System.Diagnostics.DebuggerStepThrough()]
     public virtual IEnumerator DoIntro()
     {
         // liveUpdate stays true only while the fade runs and is reset when it ends.

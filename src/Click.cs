@@ -35,7 +35,6 @@ public class Click : MonoBehaviour
         }
     }
     
-    [System.Diagnostics.DebuggerStepThrough()]
     public virtual IEnumerator Emit(Vector3 point)
     {
         ParticleEmitter emitter = (ParticleEmitter)gameObject.GetComponent("ParticleEmitter");

@@ -46,7 +46,6 @@ public class LoadingScreen : MonoBehaviour
         item.LoopProgress();
     }
     
-    [System.Diagnostics.DebuggerStepThrough()]
     public virtual IEnumerator Start()
     {
         yield return new WaitForSeconds(1);
